@@ -7,8 +7,8 @@ namespace ChequePrinter.Rendering;
 
 /// <summary>
 /// Draws cheque fields from ChequeSettings positions, which are millimetre values. The caller's
-/// Graphics must therefore use millimetres as its page unit. OffsetXMm/OffsetYMm shift every field
-/// but not the ruler or the guide border.
+/// Graphics must therefore have a transform that makes one world unit a millimetre. OffsetXMm/
+/// OffsetYMm shift every field but not the ruler or the guide border.
 /// </summary>
 public sealed class ChequeRenderer
 {
@@ -30,7 +30,7 @@ public sealed class ChequeRenderer
     public void DrawRuler(Graphics g)
     {
         using var rectPen = new Pen(Color.Red, 0.15f);
-        using var lblFont = new Font("Arial", 2f, FontStyle.Regular, GraphicsUnit.Millimeter);
+        using var lblFont = new Font("Arial", 2f, FontStyle.Regular, GraphicsUnit.World);
         // Width and height are reduced by the pen width so the right and bottom edges stay on the
         // page.
         g.DrawRectangle(rectPen, 0, 0, (float)cfg.ChequeWidthMm - 0.15f, (float)cfg.ChequeHeightMm - 0.15f);
@@ -52,12 +52,12 @@ public sealed class ChequeRenderer
     }
 
     /// <summary>
-    /// Converts points to millimetres because fonts are built in millimetre units. For example, 11
+    /// Converts points to millimetres because fonts are built in world units (mm). For example, 11
     /// pt * 25.4 / 72 ≈ 3.88 mm.
     /// </summary>
     private Font MakeFont(FieldPos p, float? sizePt = null) =>
         new Font(cfg.FontName, (sizePt ?? (float)p.FontSize) * 25.4f / 72f,
-                 p.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Millimeter);
+                 p.Bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.World);
 
     public void Render(Graphics g)
     {

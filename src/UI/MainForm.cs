@@ -459,6 +459,9 @@ public class MainForm : Form
     private void UpdateWords() => lblWords.Text = AmountToWords.ToPesos(numAmount.Value);
 
     // ------------------------------------------------------------- preview --
+    // Mono's Windows Forms has no Control.DeviceDpi, so the form's own device is asked instead.
+    private new int DeviceDpi { get { using var g = CreateGraphics(); return (int)g.DpiX; } }
+
     private float Zoom()
     {
         if (!chkFit.Checked) return (float)numScale.Value;
@@ -501,10 +504,9 @@ public class MainForm : Form
     {
         var g = e.Graphics;
         float z = Zoom();
-        // Drawing in millimetres and then scaling by the same zoom keeps layout coordinates in mm
-        // on both the preview and the printed page.
-        g.PageUnit = GraphicsUnit.Millimeter;
-        g.ScaleTransform(z, z);
+        // The transform turns millimetres into device pixels, scaled by the zoom, so layout
+        // coordinates stay in mm on both the preview and the printed page.
+        g.ScaleTransform(z * g.DpiX / 25.4f, z * g.DpiY / 25.4f);
 
         if (bg is not null && chkBg.Checked)
         {
@@ -734,7 +736,9 @@ public class MainForm : Form
     private void Doc_PrintPage(object? sender, PrintPageEventArgs e)
     {
         var g = e.Graphics!;
-        g.PageUnit = GraphicsUnit.Millimeter;
+        // Drawn in points, with a transform that turns millimetres into points.
+        g.PageUnit = GraphicsUnit.Point;
+        g.ScaleTransform(72 / 25.4f, 72 / 25.4f);
         // HardMarginX/Y are in hundredths of an inch, and 0.254 turns them into mm: 25 gives 6.35
         // mm. The Graphics origin sits at the printer's hard margin, so subtracting it moves
         // layout coordinates back to the physical paper edge. The left spacer is then added on
