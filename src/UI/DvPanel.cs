@@ -82,7 +82,7 @@ public class DvPanel : Panel
     {
         lstLines.Items.Clear();
         dv = null;
-        if (lstDv.SelectedIndex < 0 || lstDv.SelectedIndex >= vouchers.Count) return;
+        if (lstDv.SelectedIndex < 0) return;
         try
         {
             using var client = new ChequeApiClient(api);
