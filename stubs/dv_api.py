@@ -6,7 +6,7 @@ from the vouchers in dv_data.json beside it:
   POST <path>/getdv         id=...    ->  {"header": {...}, "data": [its lines]}
 An unknown id or a missing form field gets an HTML error page.
 
-Usage: python3 stubs/dv_api.py [port] [path]   (defaults 8765 and /win_checqueprinter/Api/)
+Usage: python3 stubs/dv_api.py [port]   (default 8765; the path is that of ApiSettings.BaseUrl)
 """
 import json
 import os
@@ -15,7 +15,7 @@ from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs
 
 PORT = int(sys.argv[1]) if len(sys.argv) > 1 else 8765
-BASE = "/" + (sys.argv[2] if len(sys.argv) > 2 else "/win_checqueprinter/Api/").strip("/") + "/"
+BASE = "/win_checqueprinter/Api/"
 
 with open(os.path.join(os.path.dirname(os.path.abspath(__file__)), "dv_data.json"), encoding="utf-8") as f:
     VOUCHERS = json.load(f)

@@ -103,8 +103,9 @@ public class DvPanel : Panel
         string.Join("  |  ", row.Fields.Values.Where(v => v.Length > 0));
 
     /// <summary>
-    /// A time-out and a refused connection only say so deep inside the exception, so their
-    /// innermost message is shown; the client's own errors carry the server's text.
+    /// A time-out arrives as a cancelled task and a refused connection names its cause only in the
+    /// innermost exception, so both are put in plain words; the client's own errors carry the
+    /// server's text.
     /// </summary>
     private void ShowError(Exception ex)
     {
