@@ -35,7 +35,8 @@ namespace ChequePrinter.Actions
         /// </summary>
         public void ClearGridViews(DataGridView dgv)
         {
-            int RowCount = dgv.Rows.Count;
+            // The uncommitted new row cannot be removed, so it is left out of the count.
+            int RowCount = dgv.Rows.Count - (dgv.NewRowIndex >= 0 ? 1 : 0);
             if (RowCount > 0)
             {
                 for (int i = RowCount; i > 0; i--)

@@ -44,7 +44,9 @@ namespace ChequePrinter.Classes
         /// </summary>
         public void ClearGridViews(DataGridView dgv)
         {
-            int RowCount = dgv.Rows.Count;
+            // The uncommitted new row of a grid that lets users add rows cannot be removed, so it
+            // is left out of the count.
+            int RowCount = dgv.Rows.Count - (dgv.NewRowIndex >= 0 ? 1 : 0);
             if (RowCount > 0)
             {
                 for (int i = RowCount; i > 0; i--)
@@ -64,7 +66,7 @@ namespace ChequePrinter.Classes
         /// </summary>
         public static DialogResult InputBoxCombo(string Title, string PromptText, ComboBoxStyle ComboStyle, object[] ComboItems, object ComboDataSource, string DisplayMember, string ValueMember, ref string value)
         {
-            Form form = new Form();
+            using Form form = new Form();
             Label label = new Label();
             ComboBox combobox = new ComboBox();
             Button buttonOk = new Button();

@@ -16,14 +16,15 @@ namespace ChequePrinter.Classes
         public long InsertPaymentVoucher(string ReceivedBy, decimal ReceivedAmount, string Remarks, DataGridView VoucherDetails, DataGridView ChequeDetails
             , DateTime PaymentDate,string RefNo,string Currency,string BranchCode)
         {
-            SqlConnection CN = new SqlConnection(connStr);
+            using SqlConnection CN = new SqlConnection(connStr);
             if (CN.State != ConnectionState.Open)
             {
                 CN.Open();
             }
 
-            SqlTransaction TRN = CN.BeginTransaction();
-            SqlCommand CMD = new SqlCommand();
+            // Disposing the transaction rolls it back when an early return leaves it uncommitted.
+            using SqlTransaction TRN = CN.BeginTransaction();
+            using SqlCommand CMD = new SqlCommand();
             CMD.Connection = CN;
             CMD.CommandType = CommandType.StoredProcedure;
             CMD.Transaction = TRN;
@@ -117,14 +118,15 @@ namespace ChequePrinter.Classes
         public long UpdatePaymentVoucher(long PaymentVoucherId,string ReceivedBy, decimal ReceivedAmount, string Remarks, 
             DataGridView VoucherDetails, DataGridView ChequeDetails,DateTime PaymentDate,string RefNo,string Currency,string BranchCode)
         {
-            SqlConnection CN = new SqlConnection(connStr);
+            using SqlConnection CN = new SqlConnection(connStr);
             if (CN.State != ConnectionState.Open)
             {
                 CN.Open();
             }
 
-            SqlTransaction TRN = CN.BeginTransaction();
-            SqlCommand CMD = new SqlCommand();
+            // Disposing the transaction rolls it back when an early return leaves it uncommitted.
+            using SqlTransaction TRN = CN.BeginTransaction();
+            using SqlCommand CMD = new SqlCommand();
             CMD.Connection = CN;
             CMD.CommandType = CommandType.StoredProcedure;
             CMD.Transaction = TRN;
@@ -160,7 +162,8 @@ namespace ChequePrinter.Classes
                 CMD.Parameters.Clear();
                 CMD.Parameters.AddWithValue("@PaymentVoucherId", PaymentVoucherId);
                 Executed = CMD.ExecuteNonQuery();
-                if (Executed < 1)
+                // A voucher with no detail rows deletes none, which is not a failure.
+                if (Executed < 0)
                 {
                     return -1;
                 }

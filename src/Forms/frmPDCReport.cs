@@ -116,6 +116,11 @@ namespace ChequePrinter.Forms
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                RD.Close();
+                RD.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -78,13 +78,13 @@ public static class ProfileStore
 
     /// <summary>
     /// Runs on every List and Active call. Marker files in Root record which one-time steps have
-    /// already run.
+    /// already run; a profiles folder left with no profile is seeded again.
     /// </summary>
     private static void Init()
     {
         Directory.CreateDirectory(ProfilesDir);
         string seeded = Path.Combine(Root, ".seeded");
-        if (File.Exists(seeded)) { MigrateDefaults(); return; }
+        if (File.Exists(seeded) && Directory.GetFiles(ProfilesDir, "*.json").Length > 0) { MigrateDefaults(); return; }
 
         // Seeding only adds missing profiles; an existing file is never replaced.
         if (!File.Exists(PathOf("BDO")))

@@ -97,7 +97,7 @@ public class LayoutTests
     }
 
     [Fact]
-    public void ActiveFallsBackToBdoThenToTheFirstName()
+    public void ActiveFallsBackToBdoThenToTheFirstNameAndNoLayoutLeftSeedsAgain()
     {
         FreshSettings();
         ProfileStore.List();
@@ -106,6 +106,9 @@ public class LayoutTests
         Assert.Equal("BDO", ProfileStore.Active);
         ProfileStore.Delete("BDO");
         Assert.Equal("AUB", ProfileStore.Active);
+        ProfileStore.Delete("AUB");
+        Assert.Equal("BDO", ProfileStore.Active);
+        Assert.Equal(new[] { "AUB", "BDO", "BPI" }, ProfileStore.List());
     }
 
     [Fact]
