@@ -1,7 +1,6 @@
 using System.Globalization;
 using ChequePrinter.Models;
 using ChequePrinter.Services;
-using WinForms = System.Windows.Forms;
 
 namespace ChequePrinter.Rendering;
 
@@ -164,11 +163,11 @@ public sealed class ChequeRenderer
         };
         // The cell is as wide as the character spacing, so each character is centred in its own
         // box.
-        float yCell = (float)cfg.DateCharSpacingMm;
+        float wCell = (float)cfg.DateCharSpacingMm;
         float hCell = (float)cfg.DateCellHeightMm;
         foreach (var (ch, cx) in DateCells(DateText(), (float)cfg.Date.X + ox))
             g.DrawString(ch.ToString(), font, Brushes.Black,
-                         new RectangleF(cx, (float)cfg.Date.Y + oy, yCell, hCell), sf);
+                         new RectangleF(cx, (float)cfg.Date.Y + oy, wCell, hCell), sf);
     }
 
     private void DrawCrossing(Graphics g, float ox, float oy)

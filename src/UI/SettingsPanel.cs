@@ -91,19 +91,19 @@ public class SettingsPanel : Panel
             // Other doubles step by 0.25 and may go negative down to -1000.
             bool mm = p.Name.StartsWith("Cheque");
             Row(label, NumEditor((double)value!, v => p.SetValue(cfg, v),
-                2, mm ? 1 : .25, mm ? 20 : -1000, mm ? 1000 : 1000));
+                2, mm ? 1 : .25, mm ? 20 : -1000, 1000));
             return;
         }
         if (p.PropertyType == typeof(bool)) { Row(label, CheckEditor((bool)value!, v => p.SetValue(cfg, v))); return; }
         if (p.Name == "PrinterName")
         {
             // Editable, so a printer name can be typed even if it is not installed here.
-            Row(label, ComboEditor((string)value! ?? "", PrinterSettings.InstalledPrinters.Cast<string>(), v => p.SetValue(cfg, v), true));
+            Row(label, ComboEditor((string?)value ?? "", PrinterSettings.InstalledPrinters.Cast<string>(), v => p.SetValue(cfg, v), true));
             return;
         }
         if (p.Name == "FontName")
         {
-            Row(label, ComboEditor((string)value! ?? "",
+            Row(label, ComboEditor((string?)value ?? "",
                 FontFamily.Families.Select(f => f.Name), v => p.SetValue(cfg, v), false));
             return;
         }
