@@ -5,13 +5,13 @@ using System.Data;
 namespace ChequePrinter.Actions
 {
     /// <summary>
-    /// Same Enter-to-next-control and grid-reset helpers as above.
+    /// Same Enter-to-next-control and grid-reset helpers as ChequePrinter.Classes.ComponentActions.
     /// </summary>
     class ComponentActions
     {
         public void SetFocusNext(Control ct, KeyEventArgs evt)
         {
-            if (evt.KeyValue == 13)
+            if (evt.KeyCode == Keys.Enter)
             {
                 ct.Focus();
 

@@ -9,11 +9,11 @@ namespace ChequePrinter.Classes
     {
         /// <summary>
         /// Moves focus to the given target control, not the one that raised the event. Callers pass
-        /// the next control in the tab sequence. KeyValue 13 is Enter.
+        /// the next control in the tab sequence.
         /// </summary>
         public void SetFocusNext(Control ct, KeyEventArgs evt)
         {
-            if (evt.KeyValue == 13)
+            if (evt.KeyCode == Keys.Enter)
             {
                 ct.Focus();
 
@@ -122,7 +122,6 @@ namespace ChequePrinter.Classes
             // buttonCancel
             // 
             buttonCancel.Anchor = (AnchorStyles.Top);
-            buttonCancel.DialogResult = DialogResult.Cancel;
             buttonCancel.Location = new System.Drawing.Point(142, 55);
             buttonCancel.Name = "btnCancel";
             buttonCancel.Size = new System.Drawing.Size(80, 25);
