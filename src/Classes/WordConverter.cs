@@ -287,14 +287,10 @@ namespace ChequePrinter.Classes
 
         private bool IsNumeric(object Expression)
         {
-            bool lRetVal;
-            double lDouBalVal;
-
-            lRetVal = Double.TryParse(Convert.ToString(Expression),
+            return Double.TryParse(Convert.ToString(Expression),
                 System.Globalization.NumberStyles.Any,
                 NumberFormatInfo.InvariantInfo,
-                out lDouBalVal);
-            return lRetVal;
+                out _);
         }
 
     }
