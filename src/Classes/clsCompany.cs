@@ -20,10 +20,10 @@ namespace ChequePrinter.Classes
 
         public static clsCompany SelectCompany()
         {
-            SqlConnection ContectReader = new SqlConnection(Properties.Settings.Default.dbChequePrinterConnectionString);
-            ContectReader.Open();
+            SqlConnection Connection = new SqlConnection(Properties.Settings.Default.dbChequePrinterConnectionString);
+            Connection.Open();
             string SqlStr = "SELECT * FROM tblCompanyDetails";
-            SqlDataAdapter adapter = new SqlDataAdapter(SqlStr, ContectReader);
+            SqlDataAdapter adapter = new SqlDataAdapter(SqlStr, Connection);
             DataSet DSet = new DataSet();
             try
             {
@@ -48,8 +48,8 @@ namespace ChequePrinter.Classes
             {
                 DSet.Dispose();
                 adapter.Dispose();
-                ContectReader.Close();
-                ContectReader.Dispose();
+                Connection.Close();
+                Connection.Dispose();
             }
         }
         #endregion
