@@ -581,7 +581,7 @@ public class MainForm : Form
         // The name is changed before SaveCfg, so the current settings are written under the new
         // name. The previous profile stays as it was last saved.
         profile = name;
-        SaveCfg();                           // written under the new name
+        SaveCfg();
         ProfileStore.Active = name;
         LoadProfileList(name);
         lblProfile.Text = profile;
